@@ -5,7 +5,6 @@ using System.Security.Permissions;
 using System.Security;
 using static ScavengerAI;
 using System;
-using RelationshipTracker = global::RelationshipTracker;
 using static System.Reflection.BindingFlags;
 using System.Reflection;
 
@@ -51,6 +50,20 @@ namespace renlenor
             {
                 return orig.Invoke(self, dRelation);
             }
+        }
+
+        /// <summary>
+        /// The relationship follows only how much this scavenger likes the player, the same for
+        /// every slugcat. The like goes through the hooks, so a constant reputation decides it.
+        /// </summary>
+        public CreatureTemplate.Relationship PlayerRelationship(ScavengerAI self, RelationshipTracker.DynamicRelationship dRelation)
+        {
+            float like = self.LikeOfPlayer(dRelation);
+            if (like < 0f)
+            {
+                return new CreatureTemplate.Relationship(CreatureTemplate.Relationship.Type.Attacks, -like);
+            }
+            return new CreatureTemplate.Relationship(CreatureTemplate.Relationship.Type.DoesntTrack, 0f);
         }
 
         public void EvaluateCommunicationDemandHK(On.ScavengerAI.CommunicationModule.orig_EvaluateCommunicationDemand orig, ScavengerAI.CommunicationModule self, Tracker.CreatureRepresentation playerRepresentation)
