@@ -7,6 +7,8 @@ using CommunityID = CreatureCommunities.CommunityID;
 
 public static class Program
 {
+    public static readonly CommunityID[] Communities = { CommunityID.Scavengers, CommunityID.Lizards, CommunityID.Cicadas, CommunityID.GarbageWorms, CommunityID.JetFish };
+
     /// <summary>The loader constructs the plugin, the game initialises the mods, the menu takes the plugin's options.</summary>
     public static OptionInterface Load()
     {
@@ -49,7 +51,7 @@ public static class Program
         var communities = new CreatureCommunities(3, 2);
         communities.LoadDefaultCommunityAlignments((SlugcatStats.Name)ExtEnumBase.Parse(typeof(SlugcatStats.Name), slugcat, false) ?? new SlugcatStats.Name(slugcat));
         Console.WriteLine($"default alignments for {slugcat}: Scavengers like the player {communities.LikeOfPlayer(CommunityID.Scavengers, 0, 0)}");
-        foreach (CommunityID community in new[] { CommunityID.Scavengers, CommunityID.Lizards, CommunityID.Cicadas, CommunityID.GarbageWorms, CommunityID.JetFish })
+        foreach (CommunityID community in Communities)
         {
             communities.InfluenceLikeOfPlayer(community, 0, 0, -0.5f, 0f, 0f);
             Console.WriteLine($"after an influence of -0.5: {community.value} like the player {communities.LikeOfPlayer(community, 0, 0)}");

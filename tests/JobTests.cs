@@ -109,8 +109,6 @@ public class JobTests
 
     // 4. Reputation lock and 5. Constant reputation
 
-    private static readonly CommunityID[] Communities = { CommunityID.Scavengers, CommunityID.Lizards, CommunityID.Cicadas, CommunityID.GarbageWorms, CommunityID.JetFish };
-
     private static CreatureCommunities SetAndInfluence(params CommunityID[] communityIDs)
     {
         var communities = new CreatureCommunities(1, 1);
@@ -126,7 +124,7 @@ public class JobTests
     public void FriendlyLocksEveryCommunity()
     {
         _plugin.Set(("Friendly", true));
-        Assert.All(SetAndInfluence(Communities).playerOpinions.Cast<float>(), like => Assert.Equal(0f, like));
+        Assert.All(SetAndInfluence(Program.Communities).playerOpinions.Cast<float>(), like => Assert.Equal(0f, like));
     }
 
     [Fact]

@@ -33,9 +33,13 @@ public class PluginFixture
 
     public void Set(params (string key, object value)[] options)
     {
-        foreach (KeyValuePair<string, object> option in _defaults.Concat(options.Select(o => new KeyValuePair<string, object>(o.key, o.value))))
+        foreach (KeyValuePair<string, object> option in _defaults)
         {
             Options.config.configurables[option.Key].BoxedValue = option.Value;
+        }
+        foreach ((string key, object value) in options)
+        {
+            Options.config.configurables[key].BoxedValue = value;
         }
         ModManager.MMF = false;
     }
