@@ -103,9 +103,10 @@ namespace renlenor
                 _checkBoxConstantReputation[i].Hide();
 
             }
-            // Slot 0 is shown first to agree with focusIndex starting at 0.
-            _SliderConstantReputation[0].Show();
-            _checkBoxConstantReputation[0].Show();
+            // The saved pick's slot (0 if unknown) is shown first, and focusIndex records it.
+            focusIndex = Math.Max(0, Array.IndexOf(creturelist, ComboConstantReputation.Value));
+            _SliderConstantReputation[focusIndex].Show();
+            _checkBoxConstantReputation[focusIndex].Show();
             _ComboBoxConstantReputation = new OpComboBox(ComboConstantReputation, new Vector2(20, 350), 150, creturelist);
             _ComboBoxConstantReputation.OnChange += this._ComboBoxConstantReputation_OnChange;
             for (int i = 0; i < 8; i++)
@@ -118,8 +119,9 @@ namespace renlenor
                 _checkBoxInitialReputation[i].Hide();
 
             }
-            _SliderInitialReputation[0].Show();
-            _checkBoxInitialReputation[0].Show();
+            focusSlugIndex = Math.Max(0, Array.IndexOf(slugcatlist, ComboInitialReputation.Value));
+            _SliderInitialReputation[focusSlugIndex].Show();
+            _checkBoxInitialReputation[focusSlugIndex].Show();
             _ComboBoxInitialReputation = new OpComboBox(ComboInitialReputation, new Vector2(20, 280), 150, slugcatlist);
             _ComboBoxInitialReputation.OnChange += this._ComboBoxInitialReputation_OnChange;
 

@@ -53,7 +53,12 @@ public class JobTests
         OpComboBox[] combos = _plugin.Options.Tabs[0].items.OfType<OpComboBox>().ToArray();
         combos[0].value = "Cicadas";
         combos[1].value = "Saint";
-        Assert.Equal(new[] { "Artificer", "Friendly", "ConstantReputation_value2", "ConstantReputation2", "InitialReputation_value5", "InitialReputation5" }, ShownConfigs());
+        string[] picked = { "Artificer", "Friendly", "ConstantReputation_value2", "ConstantReputation2", "InitialReputation_value5", "InitialReputation5" };
+        Assert.Equal(picked, ShownConfigs());
+        _plugin.Set(("combofoucs", "Cicadas"), ("initialcombofoucs", "Saint"));
+        _plugin.Options.Initialize();
+        Assert.Equal(picked, ShownConfigs());
+        combos = _plugin.Options.Tabs[0].items.OfType<OpComboBox>().ToArray();
         combos[0].value = "Wolves";
         combos[1].value = "Nightcat";
         Assert.Equal(new[] { "Scavengers", "White" }, combos.Select(c => c.value));
