@@ -95,7 +95,7 @@ namespace renlenor
                     return;
                 }
             }
-            Scavenger.ScavengerAnimation.ID iD = null;
+            Scavenger.ScavengerAnimation.ID animationID = null;
             if (self.scavAI.outpostModule.outpost != null)
             {
                 for (int j = 0; j < self.scavAI.outpostModule.outpost.playerTrackers.Count; j++)
@@ -104,21 +104,21 @@ namespace renlenor
                     {
                         if (self.scavAI.outpostModule.outpost.playerTrackers[j].AllowedToPass)
                         {
-                            iD = Scavenger.ScavengerAnimation.ID.PlayerMayPass;
+                            animationID = Scavenger.ScavengerAnimation.ID.PlayerMayPass;
                             break;
                         }
                         // && binds tighter than ||, so this is true when MMF and killOrder are
                         // equal: both on, or both off.
                         if (ModManager.MMF && self.scavAI.outpostModule.outpost.playerTrackers[j].killOrder || !ModManager.MMF && !self.scavAI.outpostModule.outpost.playerTrackers[j].killOrder)
                         {
-                            iD = Scavenger.ScavengerAnimation.ID.BackOff;
+                            animationID = Scavenger.ScavengerAnimation.ID.BackOff;
                             break;
                         }
                         // Trade is offered only if the player's most valuable tracked item scores
                         // above 9.
                         if (playerRepresentation.dynamicRelationship != null && (playerRepresentation.dynamicRelationship.state as ScavengerAI.ScavengerTrackState).mostValuableItem > 9)
                         {
-                            iD = Scavenger.ScavengerAnimation.ID.WantToTrade;
+                            animationID = Scavenger.ScavengerAnimation.ID.WantToTrade;
                             break;
                         }
                         break;
@@ -127,22 +127,22 @@ namespace renlenor
             }
             else if (playerRepresentation == self.scavAI.wantToTradeWith)
             {
-                iD = Scavenger.ScavengerAnimation.ID.WantToTrade;
+                animationID = Scavenger.ScavengerAnimation.ID.WantToTrade;
             }
-            if (iD == null)
+            if (animationID == null)
             {
                 return;
             }
             // A gesture already recorded in the history for this player is not repeated.
             for (int k = 0; k < self.communicationHistory.Count; k++)
             {
-                if (self.communicationHistory[k].playerID == playerRepresentation.representedCreature.ID && self.communicationHistory[k].animationID == iD)
+                if (self.communicationHistory[k].playerID == playerRepresentation.representedCreature.ID && self.communicationHistory[k].animationID == animationID)
                 {
                     return;
                 }
             }
             self.target = playerRepresentation;
-            self.nextAnim = iD;
+            self.nextAnim = animationID;
         }
     }
 }

@@ -62,7 +62,7 @@ namespace renlenor
         {
             orig.Invoke(self, saveStateNumber);
             
-            int index = Array.IndexOf(_options.slugcatlist, (saveStateNumber).value);
+            int index = Array.IndexOf(_options.slugcatlist, saveStateNumber.value);
             if (index != -1 && _options.InitialReputation[index].Value)
             {
                 for (int p = 0; p < self.playerOpinions.GetLength(1); p++)
@@ -96,7 +96,7 @@ namespace renlenor
             return relationship;
         }
 
-        public void SetLikeOfPlayerHK(On.CreatureCommunities.orig_SetLikeOfPlayer orig, global::CreatureCommunities self, global::CreatureCommunities.CommunityID commID, int region, int playerNumber, float newLike)
+        public void SetLikeOfPlayerHK(On.CreatureCommunities.orig_SetLikeOfPlayer orig, CreatureCommunities self, CreatureCommunities.CommunityID commID, int region, int playerNumber, float newLike)
         {
             
             // Names in creturelist must exactly match CommunityID names, because the parse is
