@@ -7,17 +7,17 @@ using ID = Scavenger.ScavengerAnimation.ID;
 using Relationship = CreatureTemplate.Relationship;
 
 [Collection("plugin")]
-public class JobTests
+public class ReputationControlTests
 {
     private readonly PluginFixture _plugin;
 
-    public JobTests(PluginFixture plugin)
+    public ReputationControlTests(PluginFixture plugin)
     {
         _plugin = plugin;
         _plugin.Set();
     }
 
-    // 1. Load
+    // Load
 
     [Fact]
     public void LoadRegistersTheOptionsUnderTheGuidAndLogs()
@@ -26,7 +26,7 @@ public class JobTests
         Assert.Contains("mod loaded!", _plugin.Log);
     }
 
-    // 2. Options menu
+    // Options menu
 
     private string[] ShownConfigs() => _plugin.Options.Tabs[0].items.OfType<UIconfig>().Where(i => !i.IsHidden && !(i is OpComboBox)).Select(i => i.cfgEntry.key).ToArray();
 
@@ -65,7 +65,7 @@ public class JobTests
         Assert.Equal(new[] { "Artificer", "Friendly", "ConstantReputation_value0", "ConstantReputation0", "InitialReputation_value0", "InitialReputation0" }, ShownConfigs());
     }
 
-    // 3. Friendly scavengers and 7. Artificer relationship
+    // Friendly scavengers and Artificer relationship
 
     private static Relationship RelationshipTo(float like, Relationship gameAnswer)
     {
@@ -112,7 +112,7 @@ public class JobTests
         Assert.Equal((Relationship.Type.Ignores, 0.2f), (relationship.type, relationship.intensity));
     }
 
-    // 4. Reputation lock and 5. Constant reputation
+    // Reputation lock and constant reputation
 
     private static CreatureCommunities SetAndInfluence(params CommunityID[] communityIDs)
     {
@@ -160,7 +160,7 @@ public class JobTests
         Assert.Equal(-0.5f, scavenger.LikeOfPlayer(player.dynamicRelationship));
     }
 
-    // 6. Initial scavenger reputation
+    // Initial scavenger reputation
 
     private static float[] Alignments(SlugcatStats.Name slugcat)
     {
@@ -184,7 +184,7 @@ public class JobTests
         Assert.All(Alignments(SlugcatStats.Name.Yellow), like => Assert.Equal(0f, like));
     }
 
-    // 8. Scavenger gestures
+    // Scavenger gestures
 
     /// <summary>The gesture that a scavenger at an outpost picks toward the player, once the scene is set.</summary>
     private static ID Gesture(Action<ScavengerAI, Tracker.CreatureRepresentation, ScavengerOutpost.PlayerTracker> scene)
